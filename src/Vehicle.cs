@@ -177,8 +177,8 @@ public class Vehicle : MonoBehaviour
         // detect vehicle
         if (other.transform.tag == "vehicle")
         {
-            // Stop goes to the parent object, not to this component's own object.
-            transform.parent.SendMessage("Stop", SendMessageOptions.DontRequireReceiver);
+            // Stop goes to this component's own object, whose Vehicle slows down.
+            SendMessage("Stop", SendMessageOptions.DontRequireReceiver);
         }
     }
     public void Stop()

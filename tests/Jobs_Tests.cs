@@ -201,6 +201,18 @@ public class Jobs
     }
 
     [Fact]
+    public void Two_vehicles_of_one_lane_that_touch_both_slow_to_0_6()
+    {
+        Race();
+        GameObject behind = Car(0, 100), ahead = Car(0, 300);
+        Scene.Frame();
+        ahead.transform.position = new Vector3(behind.transform.position.x, 0, 106);
+        Scene.Frame();
+        Assert.Equal(0.6f, Vehicle_Of(behind).speed);
+        Assert.Equal(0.6f, Vehicle_Of(ahead).speed);
+    }
+
+    [Fact]
     public void Spawner_rides_400_ahead_in_a_lane_and_spawns_faster_above_180()
     {
         Race();
