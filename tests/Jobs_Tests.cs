@@ -45,6 +45,7 @@ public class Jobs
     public void Race_start_builds_the_chosen_bike_and_starts_play()
     {
         Player.speed = 99;
+        Controller.paused = true;
         var player = Race(bike: 3, seconds: 0.08f);
         var audio = player.GetComponent<AudioSource>();
         Assert.Equal(210, Player.speed_max);
@@ -54,6 +55,7 @@ public class Jobs
         Assert.Same(GameObject.Find("player_object"), player.player_object);
         Assert.Equal("Player_Idle", player.player_object.GetComponent<Animation>().playing);
         Assert.False(Controller.can_play);
+        Assert.False(Controller.paused);
         Scene.Run(0.1f);
         Assert.True(Controller.can_play);
     }
@@ -68,7 +70,7 @@ public class Jobs
         Assert.Equal(Player.speed, Player.objects_speed, 0.6);
         Assert.Equal(Player.speed / 110, player.GetComponent<AudioSource>().pitch, 0.01);
         Player.accelerating = false;
-        Scene.Run(1);
+        Scene.Run(0.6f);
         Assert.Equal(40, Player.speed, 0.6);
     }
 
@@ -136,8 +138,9 @@ public class Jobs
         Assert.False(player.GetComponent<AudioSource>().isPlaying);
         Assert.Equal("Player_Crash", player.player_object.GetComponent<Animation>().playing);
         Assert.NotNull(GameObject.Find("Effect_Crash(Clone)"));
+        Scene.Run(0.9f);
         Assert.Null(GameObject.Find("Continue_Crashed(Clone)"));
-        Scene.Run(1);
+        Scene.Run(0.1f);
         Assert.NotNull(GameObject.Find("Continue_Crashed(Clone)"));
     }
 
