@@ -24,8 +24,9 @@ namespace UnityEngine
             foreach (var component in map.Values.OfType<Component>()) component.Remap(map);
             copy.name = original.name + "(Clone)";
             copy.activeSelf = true;
-            Scene.objects.AddRange(copy.Tree());
-            Scene.Awake(copy.Tree());
+            var tree = copy.Tree();
+            Scene.objects.AddRange(tree);
+            Scene.Awake(tree);
             return (T)(Object)copy;
         }
 
