@@ -106,20 +106,19 @@ public class Player : MonoBehaviour
 
     public virtual void Update()
     {
-        bool moto = true;
         // Once play stops, throttle input is ignored and speed falls back toward idle.
         if (!Controller.can_play) accelerating = false;
         // This runs on every frame, so while coasting it adds to the decay below: 30 + 30 = 60 per
         // second. While braking it is 30 + 80 = 110 per second.
         if (!accelerating && !(speed <= speed_idle)) speed -= acceleration * Time.deltaTime;
         (GetComponent(typeof(AudioSource)) as AudioSource).pitch = speed / 110;
-        if (Controller.can_play == moto)
+        if (Controller.can_play)
         {
             // Above 40, objects move at the bike's speed. Below 40 they get -40. At exactly 40 the
             // previous value is kept.
             if (!(speed <= 40)) objects_speed = speed;
             if (!(speed >= 40)) objects_speed = -40;
-            if (accelerating == moto)
+            if (accelerating)
             {
                 player_object.GetComponent<Animation>().CrossFade("Player_Accelerate");
                 // The check comes before the add, so speed can pass speed_max by one frame's step.
@@ -135,7 +134,7 @@ public class Player : MonoBehaviour
                     if (!(speed >= speed_idle)) speed += acceleration * Time.deltaTime;
                     if (!(speed <= speed_idle)) speed -= acceleration * Time.deltaTime;
                 }
-                if (braking == moto && !(speed <= speed_idle)) speed -= braking_force * Time.deltaTime;
+                if (braking && !(speed <= speed_idle)) speed -= braking_force * Time.deltaTime;
             }
             if (Controller.controls == 0)
             {
@@ -161,7 +160,7 @@ public class Player : MonoBehaviour
                 // Uses last frame's lean. The lean is held near ±4, so the bike tilts about ±32
                 // degrees.
                 transform.rotation = Quaternion.Euler(new Vector3(0, 0, player_object_rotation * 8));
-                if (turning_right == moto)
+                if (turning_right)
                 {
                     var x = transform.position.x + 40 * Time.deltaTime;
                     var posx = transform.position;
@@ -173,7 +172,7 @@ public class Player : MonoBehaviour
                     shadow.transform.position = pos2;
                     if (!(player_object_rotation <= -4)) player_object_rotation -= 16 * Time.deltaTime;
                 }
-                if (turning_left == moto)
+                if (turning_left)
                 {
                     var x2 = transform.position.x - 40 * Time.deltaTime;
                     var posx2 = transform.position;
@@ -194,7 +193,7 @@ public class Player : MonoBehaviour
             }
             // Mouse steering is checked separately from controls, so it can add to tilt or button
             // steering.
-            if (mouse == moto)
+            if (mouse)
             {
                 var v3 = transform.position.x + Input.GetAxis("Mouse X") * Time.deltaTime * 180;
                 var pos3 = transform.position;
@@ -297,8 +296,7 @@ public class Player : MonoBehaviour
     /// </summary>
     public virtual void Surpass()
     {
-        bool moto = true;
-        if (Controller.can_play == moto)
+        if (Controller.can_play)
         {
             Points_Controller.points += 100;
             // The effect is placed at x+1, y+3.6 in world space first. Parenting to the camera
@@ -322,8 +320,7 @@ public class Player : MonoBehaviour
 
     public virtual void TimeAdd()
     {
-        bool moto = true;
-        if (Controller.can_play == moto)
+        if (Controller.can_play)
         {
             var effect_timeadd2 = UnityEngine.Object.Instantiate(effect_timeadd);
             var v = transform.position.x + 1;
@@ -348,8 +345,7 @@ public class Player : MonoBehaviour
     /// </summary>
     public virtual IEnumerator Crash()
     {
-        bool moto = true;
-        if (Controller.can_play == moto && !spawn)
+        if (Controller.can_play && !spawn)
         {
             speed = 0;
             transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));

@@ -25,8 +25,7 @@ public class Player_Object : MonoBehaviour
 
     public virtual void Update()
     {
-        bool moto = true;
-        if (update == moto)
+        if (update)
         {
             // Cleared first so one request rebuilds the bike only once.
             update = false;
