@@ -60,32 +60,32 @@ public class Player : MonoBehaviour
         // holds.
         if (Controller.player_object == 1)
         {
-            GetComponent<AudioSource>().GetComponent<AudioSource>().clip = audio_moto_cross;
+            GetComponent<AudioSource>().clip = audio_moto_cross;
         }
         if (Controller.player_object == 1) speed_max = 180;
         if (Controller.player_object == 2)
         {
-            GetComponent<AudioSource>().GetComponent<AudioSource>().clip = audio_moto_super;
+            GetComponent<AudioSource>().clip = audio_moto_super;
         }
         if (Controller.player_object == 2) speed_max = 200;
         if (Controller.player_object == 3)
         {
-            GetComponent<AudioSource>().GetComponent<AudioSource>().clip = audio_moto_custom;
+            GetComponent<AudioSource>().clip = audio_moto_custom;
         }
         if (Controller.player_object == 3) speed_max = 210;
         if (Controller.player_object == 4)
         {
-            GetComponent<AudioSource>().GetComponent<AudioSource>().clip = audio_moto_super;
+            GetComponent<AudioSource>().clip = audio_moto_super;
         }
         if (Controller.player_object == 4) speed_max = 220;
         if (Controller.player_object == 5)
         {
-            GetComponent<AudioSource>().GetComponent<AudioSource>().clip = audio_moto_custom;
+            GetComponent<AudioSource>().clip = audio_moto_custom;
         }
         if (Controller.player_object == 5) speed_max = 230;
         if (Controller.player_object == 6)
         {
-            GetComponent<AudioSource>().GetComponent<AudioSource>().clip = audio_moto_super;
+            GetComponent<AudioSource>().clip = audio_moto_super;
         }
         if (Controller.player_object == 6) speed_max = 240;
         // Plays only after the clip for the chosen bike has been assigned.
@@ -111,7 +111,7 @@ public class Player : MonoBehaviour
         // This runs on every frame, so while coasting it adds to the decay below: 30 + 30 = 60 per
         // second. While braking it is 30 + 80 = 110 per second.
         if (!accelerating && !(speed <= speed_idle)) speed -= acceleration * Time.deltaTime;
-        (GetComponent(typeof(AudioSource)) as AudioSource).pitch = speed / 110;
+        GetComponent<AudioSource>().pitch = speed / 110;
         if (Controller.can_play)
         {
             // Above 40, objects move at the bike's speed. Below 40 they get -40. At exactly 40 the

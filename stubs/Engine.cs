@@ -65,8 +65,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
-
         public T AddComponent<T>() where T : Component, new()
         {
             var component = new T { gameObject = this };
@@ -102,8 +100,6 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
 
         /// <summary>Calls the method on every MonoBehaviour of this GameObject; none is fine.</summary>
         public void SendMessage(string methodName, SendMessageOptions options) => Scene.Send(gameObject, methodName);
