@@ -140,14 +140,12 @@ public class Player : MonoBehaviour
             {
                 // Tilt moves the bike at 240 units per second per unit of tilt, so a tilt of 0.5
                 // gives 120 per second.
-                var v = transform.position.x + Input.acceleration.x * 240 * Time.deltaTime;
                 var pos = transform.position;
-                pos.x = v;
+                pos.x = pos.x + Input.acceleration.x * 240 * Time.deltaTime;
                 transform.position = pos;
                 // The shadow gets the same offset so it stays under the bike.
-                var z = shadow.transform.position.x + Input.acceleration.x * 240 * Time.deltaTime;
                 var posz = shadow.transform.position;
-                posz.x = z;
+                posz.x = posz.x + Input.acceleration.x * 240 * Time.deltaTime;
                 shadow.transform.position = posz;
                 // The lean is smoothed toward -90 times the tilt, then tripled. A tilt of 0.1
                 // settles at -27 degrees.
@@ -162,25 +160,21 @@ public class Player : MonoBehaviour
                 transform.rotation = Quaternion.Euler(new Vector3(0, 0, player_object_rotation * 8));
                 if (turning_right)
                 {
-                    var x = transform.position.x + 40 * Time.deltaTime;
                     var posx = transform.position;
-                    posx.x = x;
+                    posx.x = posx.x + 40 * Time.deltaTime;
                     transform.position = posx;
-                    var v2 = shadow.transform.position.x + 40 * Time.deltaTime;
                     var pos2 = shadow.transform.position;
-                    pos2.x = v2;
+                    pos2.x = pos2.x + 40 * Time.deltaTime;
                     shadow.transform.position = pos2;
                     if (!(player_object_rotation <= -4)) player_object_rotation -= 16 * Time.deltaTime;
                 }
                 if (turning_left)
                 {
-                    var x2 = transform.position.x - 40 * Time.deltaTime;
                     var posx2 = transform.position;
-                    posx2.x = x2;
+                    posx2.x = posx2.x - 40 * Time.deltaTime;
                     transform.position = posx2;
-                    var v3 = shadow.transform.position.x - 40 * Time.deltaTime;
                     var pos3 = shadow.transform.position;
-                    pos3.x = v3;
+                    pos3.x = pos3.x - 40 * Time.deltaTime;
                     shadow.transform.position = pos3;
                     if (!(player_object_rotation >= 4)) player_object_rotation += 16 * Time.deltaTime;
                 }
@@ -195,13 +189,11 @@ public class Player : MonoBehaviour
             // steering.
             if (mouse)
             {
-                var v3 = transform.position.x + Input.GetAxis("Mouse X") * Time.deltaTime * 180;
                 var pos3 = transform.position;
-                pos3.x = v3;
+                pos3.x = pos3.x + Input.GetAxis("Mouse X") * Time.deltaTime * 180;
                 transform.position = pos3;
-                var v4 = shadow.transform.position.x + Input.GetAxis("Mouse X") * Time.deltaTime * 180;
                 var pos4 = shadow.transform.position;
-                pos4.x = v4;
+                pos4.x = pos4.x + Input.GetAxis("Mouse X") * Time.deltaTime * 180;
                 shadow.transform.position = pos4;
                 var zTarget2 = Input.GetAxis("Mouse X") * 160f;
                 zRot3 = Mathf.Lerp(zRot3, zTarget2, Time.deltaTime * 5f);
@@ -211,31 +203,27 @@ public class Player : MonoBehaviour
             // past these edges.
             if (!(transform.position.x <= 13))
             {
-                var v5 = 13;
                 var pos5 = transform.position;
-                pos5.x = v5;
+                pos5.x = 13;
                 transform.position = pos5;
             }
             if (!(transform.position.x >= -21))
             {
-                var v6 = -21;
                 var pos6 = transform.position;
-                pos6.x = v6;
+                pos6.x = -21;
                 transform.position = pos6;
             }
             // The shadow is clamped on its own to the same range so it cannot drift off the bike.
             if (!(shadow.transform.position.x <= 13))
             {
-                var v7 = 13;
                 var pos7 = shadow.transform.position;
-                pos7.x = v7;
+                pos7.x = 13;
                 shadow.transform.position = pos7;
             }
             if (!(shadow.transform.position.x >= -21))
             {
-                var v8 = -21;
                 var pos8 = shadow.transform.position;
-                pos8.x = v8;
+                pos8.x = -21;
                 shadow.transform.position = pos8;
             }
         }
@@ -302,17 +290,14 @@ public class Player : MonoBehaviour
             // The effect is placed at x+1, y+3.6 in world space first. Parenting to the camera
             // afterwards keeps that position and then carries the effect with the view.
             var effect_surpass2 = UnityEngine.Object.Instantiate(effect_surpass);
-            var v = transform.position.x + 1;
             var vect = effect_surpass2.transform.position;
-            vect.x = v;
+            vect.x = transform.position.x + 1;
             effect_surpass2.transform.position = vect;
-            var v2 = transform.position.y + 3.6f;
             var vect2 = effect_surpass2.transform.position;
-            vect2.y = v2;
+            vect2.y = transform.position.y + 3.6f;
             effect_surpass2.transform.position = vect2;
-            var v3 = transform.position.z;
             var vect3 = effect_surpass2.transform.position;
-            vect3.z = v3;
+            vect3.z = transform.position.z;
             effect_surpass2.transform.position = vect3;
             effect_surpass2.transform.parent = main_camera.transform;
         }
@@ -323,17 +308,14 @@ public class Player : MonoBehaviour
         if (Controller.can_play)
         {
             var effect_timeadd2 = UnityEngine.Object.Instantiate(effect_timeadd);
-            var v = transform.position.x + 1;
             var vect = effect_timeadd2.transform.position;
-            vect.x = v;
+            vect.x = transform.position.x + 1;
             effect_timeadd2.transform.position = vect;
-            var v2 = transform.position.y + 3.6f;
             var vect2 = effect_timeadd2.transform.position;
-            vect2.y = v2;
+            vect2.y = transform.position.y + 3.6f;
             effect_timeadd2.transform.position = vect2;
-            var v3 = transform.position.z;
             var vect3 = effect_timeadd2.transform.position;
-            vect3.z = v3;
+            vect3.z = transform.position.z;
             effect_timeadd2.transform.position = vect3;
             effect_timeadd2.transform.parent = main_camera.transform;
         }

@@ -150,16 +150,14 @@ public class Vehicle : MonoBehaviour
         // Clamps the parent's x to the range -20 to 12.
         if (transform.parent.transform.position.x > 12)
         {
-            int b = 12;
             Vector3 pos = transform.parent.transform.position;
-            pos.x = b;
+            pos.x = 12;
             transform.parent.transform.position = pos;
         }
         if (transform.parent.transform.position.x < -20)
         {
-            int b = -20;
             Vector3 pos = transform.parent.transform.position;
-            pos.x = b;
+            pos.x = -20;
             transform.parent.transform.position = pos;
         }
     }
