@@ -49,13 +49,13 @@ public class Vehicle_Creator : MonoBehaviour
                 {
                     // Picks prefab index 0 to object_qty-1, so object_qty must be between 1 and
                     // the array length.
-                    GameObject object_qty = Instantiate(@object[Random.Range(0, this.object_qty)]);
-                    Vector3 pos = object_qty.transform.position;
+                    GameObject object_clone = Instantiate(@object[Random.Range(0, object_qty)]);
+                    Vector3 pos = object_clone.transform.position;
                     pos.x = transform.position.x;
-                    object_qty.transform.position = pos;
-                    pos = object_qty.transform.position;
+                    object_clone.transform.position = pos;
+                    pos = object_clone.transform.position;
                     pos.z = transform.position.z;
-                    object_qty.transform.position = pos;
+                    object_clone.transform.position = pos;
                 }
             }
             // The next lane is rolled after spawning (1 to 4) and applied by Update from the next

@@ -35,10 +35,10 @@ public class Vehicle_Set : MonoBehaviour
             if (Controller.can_play == true)
             {
                 // object_qty must be between 1 and the array length.
-                GameObject object_qty = Instantiate(@object[Random.Range(0, this.object_qty)]);
-                Vector3 pos = object_qty.transform.position;
+                GameObject object_clone = Instantiate(@object[Random.Range(0, object_qty)]);
+                Vector3 pos = object_clone.transform.position;
                 pos.z = transform.position.z;
-                object_qty.transform.position = pos;
+                object_clone.transform.position = pos;
             }
         }
 

@@ -24,13 +24,13 @@ public class Vehicle_Set_Child : MonoBehaviour
             // At player speed 80 or below nothing spawns, and there is no retry.
             if (Player.speed > 80)
             {
-                GameObject object_qty = Instantiate(@object[Random.Range(0, this.object_qty)]);
-                Vector3 pos = object_qty.transform.position;
+                GameObject object_clone = Instantiate(@object[Random.Range(0, object_qty)]);
+                Vector3 pos = object_clone.transform.position;
                 pos.x = transform.position.x;
-                object_qty.transform.position = pos;
-                pos = object_qty.transform.position;
+                object_clone.transform.position = pos;
+                pos = object_clone.transform.position;
                 pos.z = transform.position.z;
-                object_qty.transform.position = pos;
+                object_clone.transform.position = pos;
             }
         }
     }
