@@ -14,7 +14,7 @@ public class Turn_Light : MonoBehaviour
     /// Flips visibility every 0.1 s, so one on-off cycle takes 0.2 s. Loops until the object is
     /// destroyed or deactivated.
     /// </summary>
-    public System.Collections.IEnumerator Blink()
+    public IEnumerator Blink()
     {
         var renderer = GetComponent<Renderer>();
         while (true)
