@@ -95,7 +95,7 @@ public class Player : MonoBehaviour
         crashed = false;
         turning_right = false;
         turning_left = false;
-        speed = 40;
+        speed = speed_idle;
         // The lookups below happen after this short delay. They need the object named
         // "player_object" that Player_Object creates.
         yield return new WaitForSeconds(0.04f);
